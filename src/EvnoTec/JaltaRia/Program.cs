@@ -11,7 +11,7 @@ namespace JaltaRia
     {
         public static void Main(string[] args)
         {
-            Int32 num = 0;
+            Int32 targetCount = 0;
             Int32 len = 0;
             List<Single> lst = new List<Single>();
 
@@ -27,7 +27,7 @@ namespace JaltaRia
                     using (BinaryReader reader = new BinaryReader(stream, Encoding.Unicode))
                     {
                         stream.Seek(0, SeekOrigin.Begin);
-                        num = reader.ReadInt32();
+                        targetCount = reader.ReadInt32();
                         len = reader.ReadInt32();
                         for (int i = 0; i < 3 * len; i++)
                         {
@@ -36,7 +36,7 @@ namespace JaltaRia
                     }
                 }
             }
-            if (num < 1 || len < 1)
+            if (targetCount < 1 || len < 1)
             {
                 return;
             }
@@ -54,7 +54,7 @@ namespace JaltaRia
 
             // 减少面数
             Reducer reducer = new Reducer(mesh);
-            reducer.ReduceToTriangleCount(num);
+            reducer.ReduceToTriangleCount(targetCount);
 
             // 写到文件%TEMP%\stl_result.txt
             using (StreamWriter writer = new StreamWriter(new DirectoryInfo(Environment.GetEnvironmentVariable("TEMP")).FullName + "\\stl_result.txt"))
