@@ -31,7 +31,7 @@ namespace JaltaRia
                         len = reader.ReadInt32();
                         for (int i = 0; i < 3 * len; i++)
                         {
-                            lst.Add((Single)(reader.ReadDouble()));
+                            lst.Add((Single)reader.ReadDouble());
                         }
                     }
                 }
